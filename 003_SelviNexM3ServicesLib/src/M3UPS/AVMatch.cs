@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
+using Address = SelviNex.M3ServicesLib.M3FedEx.Address;
 
 namespace SelviNex.M3ServicesLib.M3UPS
 {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using SelviNex.M3ServicesLib.UpsXAVService;
 using System.Xml.Serialization;
 using SelviNex.M3ServicesLib.UpsOnlineTools;
+using Address = SelviNex.M3ServicesLib.M3FedEx.Address;
 
 namespace SelviNex.M3ServicesLib.M3UPS
 {
