@@ -2,7 +2,8 @@
 // address validation). It is not the carriers' service: a small SOAP server on a loopback port
 // that answers from the request. The address to check comes back upper-cased as the candidate,
 // with a residential status when asked; rates are computed from the package weights, one rate
-// per service, as list and account amounts. A request it cannot read gets a SOAP fault.
+// per service, as list and account amounts. A request it cannot read, or one without an access
+// key, gets a SOAP fault.
 // Start: mono CarrierServer.exe <port>
 using System;
 using System.Globalization;
@@ -91,6 +92,11 @@ namespace SelviNex.Stubs
 
         static XElement Answer(XElement request)
         {
+            // FedEx carries the key in the body, UPS in the UPSSecurity header.
+            if (Value(request.Document.Root, "Key") == "" && Value(request.Document.Root, "AccessLicenseNumber") == "")
+            {
+                throw new InvalidOperationException("Authentication failed: no access key");
+            }
             if (request.Name == FedExAV + "AddressValidationRequest") return FedExValidate(request);
             if (request.Name == FedExRate + "RateRequest") return FedExRates(request);
             if (request.Name == UpsRate + "RateRequest") return UpsRates(request);

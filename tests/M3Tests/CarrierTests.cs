@@ -39,7 +39,7 @@ namespace M3Tests
         [Fact]
         public void FedExValidateAddressReturnsNormalisedCandidate()
         {
-            var request = new M3FedExAVRequest { Url = _url, CheckResidentialStatus = "Y", AddressToCheck = NewAddress("12 main st", "Atlanta", "GA", "30301") };
+            var request = new M3FedExAVRequest { AccessKey = "KEY", Url = _url, CheckResidentialStatus = "Y", AddressToCheck = NewAddress("12 main st", "Atlanta", "GA", "30301") };
             M3FedExAVResponse response = new M3FedExService().ValidateAddress(request);
             Assert.Equal("SUCCESS", response.StatusDesc);
             var match = Assert.Single(response.Matches);
@@ -52,7 +52,7 @@ namespace M3Tests
         [Fact]
         public void FedExErrorReplyLeavesNoMatchesButStatusAndAlerts()
         {
-            var request = new M3FedExAVRequest { Url = _url };
+            var request = new M3FedExAVRequest { AccessKey = "KEY", Url = _url };
             M3FedExAVResponse response = new M3FedExService().ValidateAddress(request);
             Assert.Equal("ERROR", response.StatusDesc);
             Assert.Equal("0", response.StatusCode);
@@ -63,7 +63,7 @@ namespace M3Tests
         [Fact]
         public void FedExGetRatesGivesListAndAccountPerService()
         {
-            var request = new M3FedExRateRequest { Url = _url, PackagingType = "YOUR_PACKAGING", ShipFromAddress = NewAddress("1 A St", "Atlanta", "GA", "30301"), ShipToAddress = NewAddress("2 B St", "Dallas", "TX", "75201") };
+            var request = new M3FedExRateRequest { AccessKey = "KEY", Url = _url, PackagingType = "YOUR_PACKAGING", ShipFromAddress = NewAddress("1 A St", "Atlanta", "GA", "30301"), ShipToAddress = NewAddress("2 B St", "Dallas", "TX", "75201") };
             request.Packages.Add(new FedExPackage { Weight = "10", WeightUomCode = "LB" });
             M3FedExRateResponse response = new M3FedExService().GetRates(request);
             Assert.Equal("SUCCESS", response.StatusDesc);
@@ -79,7 +79,7 @@ namespace M3Tests
         [Fact]
         public void FedExRatesErrorLeavesRatesEmpty()
         {
-            var request = new M3FedExRateRequest { Url = _url, PackagingType = "YOUR_PACKAGING" };
+            var request = new M3FedExRateRequest { AccessKey = "KEY", Url = _url, PackagingType = "YOUR_PACKAGING" };
             M3FedExRateResponse response = new M3FedExService().GetRates(request);
             Assert.Empty(response.Rates);
             Assert.Equal("ERROR", response.StatusDesc);
@@ -89,7 +89,7 @@ namespace M3Tests
         [Fact]
         public void FedExRatesRejectUnknownUnit()
         {
-            var request = new M3FedExRateRequest { Url = _url, PackagingType = "YOUR_PACKAGING" };
+            var request = new M3FedExRateRequest { AccessKey = "KEY", Url = _url, PackagingType = "YOUR_PACKAGING" };
             request.Packages.Add(new FedExPackage { Weight = "1", WeightUomCode = "STONE" });
             Assert.Throws<ArgumentException>(() => new M3FedExService().GetRates(request));
         }
@@ -97,7 +97,7 @@ namespace M3Tests
         [Fact]
         public void UpsGetRatesGivesNegotiatedAndListRate()
         {
-            var request = new M3UpsRateRequest { Url = _url, ServiceCode = "03", ShipperNumber = "A1B2C3", ShipperAddress = NewAddress("1 A St", "Atlanta", "GA", "30301"), ShipToAddress = NewAddress("2 B St", "Dallas", "TX", "75201") };
+            var request = new M3UpsRateRequest { AccessKey = "KEY", Url = _url, ServiceCode = "03", ShipperNumber = "A1B2C3", ShipperAddress = NewAddress("1 A St", "Atlanta", "GA", "30301"), ShipToAddress = NewAddress("2 B St", "Dallas", "TX", "75201") };
             request.Packages.Add(new UpsPackage { Weight = "5", WeightUomCode = "LBS", PackagingType = "02", DeclaredValue = "100" });
             request.Packages.Add(new UpsPackage { Weight = "5", WeightUomCode = "LBS", PackagingType = "02" });
             M3UpsRateResponse response = new M3UpsService().GetRates(request);
@@ -111,7 +111,7 @@ namespace M3Tests
         [Fact]
         public void UpsRateFaultReachesCaller()
         {
-            var request = new M3UpsRateRequest { Url = _url, ServiceCode = "99" };
+            var request = new M3UpsRateRequest { AccessKey = "KEY", Url = _url, ServiceCode = "99" };
             request.Packages.Add(new UpsPackage { Weight = "1", WeightUomCode = "LBS" });
             var ex = Assert.Throws<SoapException>(() => new M3UpsService().GetRates(request));
             Assert.Contains("Invalid service code", ex.Message);
@@ -120,7 +120,7 @@ namespace M3Tests
         [Fact]
         public void UpsValidateAddressGivesResidentialStatusOnlyWhenAsked()
         {
-            var request = new M3UpsAVRequest { Url = _url, CheckResidentialStatus = "Y", AddressToCheck = NewAddress("12 main st", "atlanta", "ga", "30301-1234", "Acme") };
+            var request = new M3UpsAVRequest { AccessKey = "KEY", Url = _url, CheckResidentialStatus = "Y", AddressToCheck = NewAddress("12 main st", "atlanta", "ga", "30301-1234", "Acme") };
             M3UpsAVResponse response = new M3UpsService().ValidateAddress(request);
             var match = Assert.Single(response.Matches);
             Assert.Equal("Commercial", match.ResidentialStatus);

@@ -84,4 +84,87 @@ namespace SelviNex.M3Services
 
         #endregion
     }
+
+    /// <summary>
+    /// Comma-separated To, Cc, Bcc and Attachment lists; Html and Secure are Y or N. Strings start empty, as the provider compares them with "".
+    /// </summary>
+    [XmlRoot(ElementName = "M3EmailRequest")]
+    public class M3EmailRequest
+    {
+        #region Properties
+
+        public string Attachment { get; set; } = "";
+        public string Bcc { get; set; } = "";
+        public string Body { get; set; } = "";
+        public string Cc { get; set; } = "";
+        public string From { get; set; } = "";
+        public string Html { get; set; } = "";
+        public string Password { get; set; } = "";
+        public string Port { get; set; } = "";
+        public string Secure { get; set; } = "";
+        public string Server { get; set; } = "";
+        public string Subject { get; set; } = "";
+        public string To { get; set; } = "";
+        public string User { get; set; } = "";
+
+        #endregion
+    }
+
+    /// <summary>
+    /// A tab-separated text file turned into an .xlsx file; ColumnFormat holds one tab-separated format a column.
+    /// </summary>
+    [XmlRoot(ElementName = "M3ExcelRequest")]
+    public class M3ExcelRequest
+    {
+        #region Properties
+
+        public string ColumnFormat { get; set; } = "";
+        public string HeaderCount { get; set; } = "";
+        public string InputPath { get; set; } = "";
+        public string OutputPath { get; set; } = "";
+        public string TitleCount { get; set; } = "";
+
+        #endregion
+    }
+
+    /// <summary>
+    /// A program to run and its arguments.
+    /// </summary>
+    [XmlRoot(ElementName = "M3ExecRequest")]
+    public class M3ExecRequest
+    {
+        #region Properties
+
+        public string Arguments { get; set; } = "";
+        public string FileName { get; set; } = "";
+        public string Verb { get; set; } = "";
+
+        #endregion
+    }
+
+    /// <summary>
+    /// One FTP or SFTP method; paths and commands are |-separated lists.
+    /// </summary>
+    [XmlRoot(ElementName = "M3FtpRequest")]
+    public class M3FtpRequest
+    {
+        #region Properties
+
+        public string AcceptCertificate { get; set; } = "";
+        public string Command { get; set; } = "";
+        public string HostName { get; set; } = "";
+        public string LocalPath { get; set; } = "";
+        public string Method { get; set; } = "";
+        public string Password { get; set; } = "";
+        public string PortNumber { get; set; } = "";
+        public string PrivateKeyPassPhrase { get; set; } = "";
+        public string RemotePath { get; set; } = "";
+        public string Secure { get; set; } = "";
+        public string SshFingerprint { get; set; } = "";
+        public string SshPrivateKeyPath { get; set; } = "";
+        public string TlsFingerprint { get; set; } = "";
+        public string UserName { get; set; } = "";
+
+        #endregion
+    }
 }

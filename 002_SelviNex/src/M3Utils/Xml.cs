@@ -19,11 +19,10 @@ namespace SelviNex.M3Utils
 
             str.Replace("&lt;", "<");
             str.Replace("&gt;", ">");
-            // &amp; is replaced after &lt; and &gt;, so "&amp;lt;" decodes to "<" instead of
-            // "&lt;".
-            str.Replace("&amp;", "&");
             str.Replace("&quot;", "\"");
             str.Replace("&apos;", "'");
+            // &amp; is replaced last, so "&amp;lt;" decodes to "&lt;" and not on to "<".
+            str.Replace("&amp;", "&");
             return str.ToString();
         }
 

@@ -1,0 +1,160 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using SelviNex.M3Services;
+using SelviNex.Stubs;
+using Xunit;
+
+namespace M3Tests
+{
+    /// <summary>MonitorTcp and RequestHandlerTcp with the real settings class, requests sent by M3ServicesCmd.exe.</summary>
+    public class ServiceTests : IDisposable
+    {
+        readonly string _dir = Helpers.NewTempDir();
+        readonly int _port = Helpers.FreePort();
+        readonly MonitorTcp _monitor;
+
+        public ServiceTests()
+        {
+            string config = Path.Combine(_dir, "M3ServicesConfig.xml");
+            File.WriteAllText(config, string.Format("<M3Services><Port>{0}</Port><Log><Enabled>true</Enabled><Type>All</Type><Directory>{1}</Directory></Log></M3Services>", _port, _dir));
+            var settings = new ConfigServices(config);
+            AppLog.Enabled = settings.LogEnabled;
+            AppLog.LogDirectory = settings.LogDirectory;
+            AppLog.LogDebugLevel = settings.LogDebugLevel;
+            _monitor = new MonitorTcp(settings);
+            _monitor.Start();
+        }
+
+        public void Dispose()
+        {
+            _monitor.Stop();
+        }
+
+        string Send(string service, string body)
+        {
+            return Helpers.SendRequest(_port, (service == null ? "" : "X-M3-ServiceName: " + service + "\r\n") + "\r\n" + body);
+        }
+
+        [Fact]
+        public void ConfigServicesReadsSettingsFile()
+        {
+            string config = Path.Combine(_dir, "other.xml");
+            File.WriteAllText(config, "<M3Services><Port>1234</Port><Log><Enabled>false</Enabled><Type>warning</Type><Directory>/var/tmp</Directory></Log></M3Services>");
+            var settings = new ConfigServices(config);
+            Assert.Equal(1234, settings.Port);
+            Assert.False(settings.LogEnabled);
+            Assert.Equal(AppLog.EType.Warning, settings.LogDebugLevel);
+            Assert.Equal("/var/tmp", settings.LogDirectory);
+            File.WriteAllText(config, "<M3Services><Port>x</Port></M3Services>");
+            Assert.Equal(9278, new ConfigServices(config).Port);
+            Assert.ThrowsAny<Exception>(() => new ConfigServices(Path.Combine(_dir, "missing.xml")));
+        }
+
+        [Fact]
+        public void ExecSendsBackProgramOutput()
+        {
+            Assert.Equal("hello world", Send("XmlExec", "<M3ExecRequest><FileName>/bin/echo</FileName><Arguments>hello world</Arguments></M3ExecRequest>").TrimEnd());
+            Assert.Contains("ServiceRequestTcp: serviceName=XmlExec", File.ReadAllText(Path.Combine(_dir, AppLog.LogName)));
+            Assert.StartsWith("ERROR: ProviderXmlExec.ProcessRequest: FileName is required", Send("XmlExec", "<M3ExecRequest/>"));
+        }
+
+        [Fact]
+        public void EmailReachesSmtpServerWithRecipientsAndAttachment()
+        {
+            var sink = new SmtpSink();
+            string attachment = Path.Combine(_dir, "invoice.txt");
+            File.WriteAllText(attachment, "attached text");
+            string reply = Send("XmlEmail", string.Format("<M3EmailRequest><Server>127.0.0.1</Server><Port>{0}</Port><From>erp@example.com</From>" +
+                "<To>a@example.com,b@example.com</To><Cc>c@example.com</Cc><Bcc>d@example.com</Bcc><Subject>Invoice 1001</Subject>" +
+                "<Body>See attached</Body><Html>N</Html><Secure>N</Secure><Attachment>{1}</Attachment></M3EmailRequest>", sink.Port, attachment));
+            Assert.True(sink.Received.WaitOne(5000), reply);
+            Assert.Equal(new[] { "a@example.com", "b@example.com", "c@example.com", "d@example.com" }, sink.Recipients.ToArray());
+            Assert.Contains("Subject: Invoice 1001", sink.Data.ToString());
+            Assert.Contains("invoice.txt", sink.Data.ToString());
+        }
+
+        [Fact]
+        public void CreditCardSaleComesBackAsResponseXml()
+        {
+            string reply = Send("XmlCreditCard", "<M3CreditCardRequest><Method>SALE</Method><ReferenceDoc>INV-7</ReferenceDoc><TransactionAmount>10.00</TransactionAmount></M3CreditCardRequest>");
+            Assert.Contains("<M3CreditCardResponse", reply);
+            Assert.Contains("<Approved>false</Approved>", reply);
+            Assert.Contains("<InvoiceNumber>INV-7</InvoiceNumber>", reply);
+        }
+
+        [Fact]
+        public void FedExAVAnswersFromCarrierServerOrFaultWithContent()
+        {
+            int port = Helpers.FreePort();
+            HttpListener server = CarrierServer.Start(port);
+            try
+            {
+                string request = "<M3FedExAVRequest><AccessKey>KEY</AccessKey><AddressToCheck><AddressLines><Line>1 elm st</Line></AddressLines><City>Reno</City></AddressToCheck>" +
+                    "<Url>http://127.0.0.1:" + port + "/</Url></M3FedExAVRequest>";
+                string reply = Send("XmlFedExAV", request);
+                Assert.Contains("<M3FedExAVResponse", reply);
+                Assert.Contains("<Line>1 ELM ST</Line>", reply);
+
+                reply = Send("XmlFedExAV", request.Replace("<AccessKey>KEY</AccessKey>", ""));
+                Assert.StartsWith("ERROR1: ProviderXmlFedExAV.ProcessRequest:", reply);
+                Assert.Contains("\n\n<Errors>", reply.Replace("\r", ""));
+            }
+            finally
+            {
+                server.Close();
+            }
+        }
+
+        [Fact]
+        public void RequestErrorsAreSentBack()
+        {
+            Assert.Equal("ERROR: Unknown service: Nope", Send("Nope", "<x/>").TrimEnd());
+            Assert.Equal("ERROR: Service name error", Send(null, "<x/>").TrimEnd());
+            using (var client = new TcpClient("127.0.0.1", _port))
+            {
+                client.GetStream().Write(new byte[] { 2, 0, 0, 0, 0, 0, 0, 0, 0 }, 0, 9);
+                Assert.Equal("ERROR: (network header) Invalid header type - 2", new StreamReader(client.GetStream()).ReadLine());
+            }
+            using (var client = new TcpClient("127.0.0.1", _port))
+            {
+                client.GetStream().Write(new byte[] { 1, 0, 0, 0, 0, 0, 0, 0, 0 }, 0, 9);
+                Assert.Equal("ERROR: (network header) No request data", new StreamReader(client.GetStream()).ReadLine());
+            }
+        }
+    }
+
+    public class ServiceHostTests
+    {
+        [Fact]
+        public void ServiceStartsUnderMonoServiceAnswersAndStops()
+        {
+            string dir = Helpers.NewTempDir();
+            foreach (string file in Directory.GetFiles(Helpers.BinDir).Where(f => !f.Contains("xunit") && !f.Contains("TestPlatform")))
+            {
+                File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
+            }
+            int port = Helpers.FreePort();
+            File.WriteAllText(Path.Combine(dir, "M3ServicesConfig.xml"), string.Format("<M3Services><Port>{0}</Port><Log><Enabled>true</Enabled><Type>Summary</Type><Directory>{1}</Directory></Log></M3Services>", port, dir));
+            var psi = new System.Diagnostics.ProcessStartInfo("mono-service", "--no-daemon -l:" + Path.Combine(dir, "lock") + " M3Services.exe") { WorkingDirectory = dir, UseShellExecute = false };
+            using (var service = System.Diagnostics.Process.Start(psi))
+            {
+                string reply = "";
+                for (int i = 0; i < 50 && !reply.StartsWith("up"); i++)
+                {
+                    System.Threading.Thread.Sleep(200);
+                    reply = Helpers.SendRequest(port, "X-M3-ServiceName: XmlExec\r\n\r\n<M3ExecRequest><FileName>/bin/echo</FileName><Arguments>up</Arguments></M3ExecRequest>");
+                }
+                System.Diagnostics.Process.Start("kill", "-TERM " + service.Id).WaitForExit();
+                Assert.True(service.WaitForExit(10000));
+                Assert.Equal("up", reply.TrimEnd());
+            }
+            string log = File.ReadAllText(Directory.GetFiles(dir, "M3_*.log").Single());
+            Assert.Contains("M3Services Started", log);
+            Assert.Contains("M3Services Stopped", log);
+        }
+    }
+}
