@@ -110,6 +110,34 @@ namespace M3Tests
         }
 
         [Fact]
+        public void ExcelTurnsTabSeparatedFileIntoXlsx()
+        {
+            string input = Path.Combine(_dir, "report.txt");
+            string output = Path.Combine(_dir, "report.xlsx");
+            File.WriteAllLines(input, new[] { "Sales report", "Amount\tDate\tTime\tCount\tCode", "1234.5\t2024-03-15\t13:45:00\t7\t00123", "-2\t2024-12-01\t08:00:00\t8\t00456" });
+            string request = string.Format("<M3ExcelRequest><InputPath>{0}</InputPath><OutputPath>{1}</OutputPath><TitleCount>1</TitleCount><HeaderCount>1</HeaderCount><ColumnFormat>R2\tD\tT\tG\tX</ColumnFormat></M3ExcelRequest>", input, output);
+            // a success sends no text, which the client writes as an empty ERROR line
+            Assert.Equal("ERROR:", Send("XmlExcel", request).Trim());
+            using (var package = new OfficeOpenXml.ExcelPackage(new FileInfo(output)))
+            {
+                OfficeOpenXml.ExcelWorksheet sheet = package.Workbook.Worksheets[1];
+                Assert.Equal("Sales report", sheet.Cells["A1"].Value);
+                Assert.Equal("Code", sheet.Cells["E2"].Value);
+                Assert.Equal(1234.5, sheet.Cells["A3"].Value);
+                Assert.Equal("0.00", sheet.Cells["A3"].Style.Numberformat.Format);
+                Assert.Equal(OfficeOpenXml.Style.ExcelHorizontalAlignment.Right, sheet.Cells["A4"].Style.HorizontalAlignment);
+                Assert.Equal(new DateTime(2024, 3, 15).ToOADate(), sheet.Cells["B3"].Value);
+                Assert.Equal("m/d/yyyy", sheet.Cells["B3"].Style.Numberformat.Format);
+                Assert.Equal("h:mm:ss", sheet.Cells["C3"].Style.Numberformat.Format);
+                Assert.Equal(8.0, sheet.Cells["D4"].Value);
+                Assert.Equal("General", sheet.Cells["D4"].Style.Numberformat.Format);
+                Assert.Equal("00123", sheet.Cells["E3"].Value);
+                Assert.Equal("@", sheet.Cells["E3"].Style.Numberformat.Format);
+            }
+            Assert.StartsWith("ERROR1: ProviderXmlExcel.ProcessRequest:", Send("XmlExcel", request.Replace("report.txt", "missing.txt")));
+        }
+
+        [Fact]
         public void RequestErrorsAreSentBack()
         {
             Assert.Equal("ERROR: Unknown service: Nope", Send("Nope", "<x/>").TrimEnd());

@@ -52,6 +52,7 @@ namespace SelviNex.M3Services
             {
                 case "XmlCreditCard": provider = new ProviderXmlCreditCard(); break;
                 case "XmlEmail": provider = new ProviderXmlEmail(); break;
+                case "XmlExcel": provider = new ProviderXmlExcel(); break;
                 case "XmlExec": provider = new ProviderXmlExec(); break;
                 case "XmlFedExAV": provider = new ProviderXmlFedExAV(); break;
                 default:
