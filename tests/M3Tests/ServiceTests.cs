@@ -137,6 +137,61 @@ namespace M3Tests
             Assert.StartsWith("ERROR1: ProviderXmlExcel.ProcessRequest:", Send("XmlExcel", request.Replace("report.txt", "missing.txt")));
         }
 
+        /// <summary>Starts Debian's pyftpdlib on a free loopback port, serving a new folder with write access.</summary>
+        static System.Diagnostics.Process StartFtpServer(string root, out int port)
+        {
+            port = Helpers.FreePort();
+            var server = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("/usr/bin/python3",
+                string.Format("-m pyftpdlib -i 127.0.0.1 -p {0} -w -d {1}", port, root)) { UseShellExecute = false, RedirectStandardError = true });
+            for (int i = 0; i < 50; i++)
+            {
+                try { new TcpClient("127.0.0.1", port).Close(); break; }
+                catch (SocketException) { System.Threading.Thread.Sleep(100); }
+            }
+            return server;
+        }
+
+        string Ftp(int port, string method, string remotePath, string localPath = "")
+        {
+            return Send("XmlFtp", string.Format("<M3FtpRequest><Method>{0}</Method><HostName>127.0.0.1</HostName><PortNumber>{1}</PortNumber><UserName>anonymous</UserName>" +
+                "<Password>m3</Password><Secure>N</Secure><RemotePath>{2}</RemotePath><LocalPath>{3}</LocalPath></M3FtpRequest>", method, port, remotePath, localPath)).TrimEnd();
+        }
+
+        [Fact]
+        public void FtpMethodsWorkAgainstLocalServer()
+        {
+            string root = Helpers.NewTempDir();
+            string local = Helpers.NewTempDir();
+            File.WriteAllText(Path.Combine(local, "a.txt"), "A");
+            File.WriteAllText(Path.Combine(local, "b.txt"), "B");
+            File.WriteAllText(Path.Combine(local, "x&y.csv"), "XY");
+            int port;
+            using (System.Diagnostics.Process server = StartFtpServer(root, out port))
+            {
+                try
+                {
+                    Ftp(port, "CreateDirectory", "/in|/done");
+                    Assert.True(Directory.Exists(Path.Combine(root, "done")));
+                    Ftp(port, "PutFiles", "/in/", local + "/*.txt|" + local + "/x~ampersand~y.csv");
+                    Assert.Equal("XY", File.ReadAllText(Path.Combine(root, "in", "x&y.csv")));
+                    Assert.Equal("Y", Ftp(port, "FileExists", "/in/a.txt"));
+                    string back = Helpers.NewTempDir();
+                    Ftp(port, "GetFiles", "/in/*.txt", back + "/");
+                    Assert.Equal(new[] { "a.txt", "b.txt" }, Directory.GetFiles(back).Select(Path.GetFileName).OrderBy(n => n).ToArray());
+                    Ftp(port, "MoveFile", "/in/a.txt|/done/a.txt");
+                    Assert.True(File.Exists(Path.Combine(root, "done", "a.txt")));
+                    Ftp(port, "RemoveFiles", "/in/*.txt");
+                    Assert.Equal("N", Ftp(port, "FileExists", "/in/b.txt"));
+                    Assert.StartsWith("ERROR1: ProviderXmlFtp.ProcessRequest: No file matches /in/*.txt", Ftp(port, "RemoveFiles", "/in/*.txt"));
+                    Assert.Equal("ERROR1: ProviderXmlFtp.ProcessRequest: Rename method not implemented", Ftp(port, "Rename", "/in/x"));
+                }
+                finally
+                {
+                    server.Kill();
+                }
+            }
+        }
+
         [Fact]
         public void RequestErrorsAreSentBack()
         {

@@ -55,6 +55,7 @@ namespace SelviNex.M3Services
                 case "XmlExcel": provider = new ProviderXmlExcel(); break;
                 case "XmlExec": provider = new ProviderXmlExec(); break;
                 case "XmlFedExAV": provider = new ProviderXmlFedExAV(); break;
+                case "XmlFtp": provider = new ProviderXmlFtp(); break;
                 default:
                     return new ResultBase { Code = -1, Message = string.Format("Unknown service: {0}", serviceName) };
             }
