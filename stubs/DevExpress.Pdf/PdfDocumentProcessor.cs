@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
@@ -16,7 +15,6 @@ using Docnet.Core;
 using Docnet.Core.Models;
 using PdfSharp.Drawing;
 using PdfSharp.Pdf;
-using PdfSharp.Pdf.Annotations;
 using PdfSharp.Pdf.IO;
 using PdfSharp.Pdf.Advanced;
 using SharpDocument = PdfSharp.Pdf.PdfDocument;
@@ -243,7 +241,7 @@ namespace DevExpress.Pdf
                 case PdfFormDataFormat.Xml:
                     foreach (XElement field in XDocument.Parse(text).Root.Elements())
                     {
-                        values.Add(new KeyValuePair<string, string>(XmlConvertName(field.Name.LocalName), field.Value));
+                        values.Add(new KeyValuePair<string, string>(System.Xml.XmlConvert.DecodeName(field.Name.LocalName), field.Value));
                     }
                     break;
                 case PdfFormDataFormat.Fdf:
@@ -287,11 +285,6 @@ namespace DevExpress.Pdf
             string name = (string)field.Attribute("name");
             XElement parent = field.Parent;
             return parent != null && parent.Name.LocalName == "field" ? FullName(parent) + "." + name : name;
-        }
-
-        private static string XmlConvertName(string name)
-        {
-            return System.Xml.XmlConvert.DecodeName(name);
         }
 
         private static string Unescape(string text)
