@@ -30,7 +30,13 @@ namespace M3Tests
         /// <summary>Runs a program under mono, returns its standard output.</summary>
         public static string RunMono(string exe, params string[] args)
         {
-            var psi = new ProcessStartInfo("mono", "\"" + Path.Combine(BinDir, exe) + "\" " + string.Join(" ", args))
+            return Run("mono", "\"" + Path.Combine(BinDir, exe) + "\" " + string.Join(" ", args));
+        }
+
+        /// <summary>Runs a program, returns its standard output.</summary>
+        public static string Run(string program, string arguments)
+        {
+            var psi = new ProcessStartInfo(program, arguments)
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true,

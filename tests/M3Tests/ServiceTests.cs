@@ -107,6 +107,31 @@ namespace M3Tests
             {
                 server.Close();
             }
+
+            // a fault that carries no detail element is still an error result of the provider
+            int faultPort = Helpers.FreePort();
+            var faultServer = new HttpListener();
+            faultServer.Prefixes.Add("http://127.0.0.1:" + faultPort + "/");
+            faultServer.Start();
+            faultServer.BeginGetContext(ar =>
+            {
+                HttpListenerContext context = faultServer.EndGetContext(ar);
+                byte[] fault = Encoding.UTF8.GetBytes("<soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body><soap:Fault>" +
+                    "<faultcode>soap:Server</faultcode><faultstring>Service unavailable</faultstring></soap:Fault></soap:Body></soap:Envelope>");
+                context.Response.StatusCode = 500;
+                context.Response.ContentType = "text/xml; charset=utf-8";
+                context.Response.OutputStream.Write(fault, 0, fault.Length);
+                context.Response.Close();
+            }, null);
+            try
+            {
+                Assert.StartsWith("ERROR1: ProviderXmlFedExAV.ProcessRequest: Service unavailable", Send("XmlFedExAV",
+                    "<M3FedExAVRequest><AccessKey>KEY</AccessKey><AddressToCheck><AddressLines><Line>1 elm st</Line></AddressLines></AddressToCheck><Url>http://127.0.0.1:" + faultPort + "/</Url></M3FedExAVRequest>"));
+            }
+            finally
+            {
+                faultServer.Close();
+            }
         }
 
         [Fact]
@@ -135,14 +160,22 @@ namespace M3Tests
                 Assert.Equal("@", sheet.Cells["E3"].Style.Numberformat.Format);
             }
             Assert.StartsWith("ERROR1: ProviderXmlExcel.ProcessRequest:", Send("XmlExcel", request.Replace("report.txt", "missing.txt")));
+            // an empty column format, here after a trailing tab, is a text column
+            Assert.Equal("ERROR:", Send("XmlExcel", request.Replace("X</ColumnFormat>", "X\t</ColumnFormat>").Replace("report.xlsx", "report2.xlsx")).Trim());
+            Assert.True(File.Exists(Path.Combine(_dir, "report2.xlsx")));
         }
 
-        /// <summary>Starts Debian's pyftpdlib on a free loopback port, serving a new folder with write access.</summary>
-        static System.Diagnostics.Process StartFtpServer(string root, out int port)
+        /// <summary>An FTP server over Debian's pyftpdlib that requires TLS: python3 script PORT ROOT CERTDIR.</summary>
+        const string FtpsServer = "import sys\nfrom pyftpdlib.authorizers import DummyAuthorizer\nfrom pyftpdlib.handlers import TLS_FTPHandler\nfrom pyftpdlib.servers import FTPServer\n" +
+            "a = DummyAuthorizer()\na.add_anonymous(sys.argv[2], perm='elradfmwMT')\nh = TLS_FTPHandler\nh.authorizer = a\nh.tls_control_required = True\n" +
+            "h.certfile = sys.argv[3] + '/cert.pem'\nh.keyfile = sys.argv[3] + '/key.pem'\nFTPServer(('127.0.0.1', int(sys.argv[1])), h).serve_forever()\n";
+
+        /// <summary>Starts Debian's python3 with the arguments ({0} is a free loopback port) and waits for the server.</summary>
+        static System.Diagnostics.Process StartFtpServer(string arguments, out int port)
         {
             port = Helpers.FreePort();
             var server = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("/usr/bin/python3",
-                string.Format("-m pyftpdlib -i 127.0.0.1 -p {0} -w -d {1}", port, root)) { UseShellExecute = false, RedirectStandardError = true });
+                string.Format(arguments, port)) { UseShellExecute = false, RedirectStandardError = true });
             for (int i = 0; i < 50; i++)
             {
                 try { new TcpClient("127.0.0.1", port).Close(); break; }
@@ -151,10 +184,10 @@ namespace M3Tests
             return server;
         }
 
-        string Ftp(int port, string method, string remotePath, string localPath = "")
+        string Ftp(int port, string method, string remotePath, string localPath = "", string options = "")
         {
             return Send("XmlFtp", string.Format("<M3FtpRequest><Method>{0}</Method><HostName>127.0.0.1</HostName><PortNumber>{1}</PortNumber><UserName>anonymous</UserName>" +
-                "<Password>m3</Password><Secure>N</Secure><RemotePath>{2}</RemotePath><LocalPath>{3}</LocalPath></M3FtpRequest>", method, port, remotePath, localPath)).TrimEnd();
+                "<Password>m3</Password><Secure>N</Secure><RemotePath>{2}</RemotePath><LocalPath>{3}</LocalPath>{4}</M3FtpRequest>", method, port, remotePath, localPath, options)).TrimEnd();
         }
 
         [Fact]
@@ -166,7 +199,7 @@ namespace M3Tests
             File.WriteAllText(Path.Combine(local, "b.txt"), "B");
             File.WriteAllText(Path.Combine(local, "x&y.csv"), "XY");
             int port;
-            using (System.Diagnostics.Process server = StartFtpServer(root, out port))
+            using (System.Diagnostics.Process server = StartFtpServer("-m pyftpdlib -i 127.0.0.1 -p {0} -w -d " + root, out port))
             {
                 try
                 {
@@ -184,6 +217,33 @@ namespace M3Tests
                     Assert.Equal("N", Ftp(port, "FileExists", "/in/b.txt"));
                     Assert.StartsWith("ERROR1: ProviderXmlFtp.ProcessRequest: No file matches /in/*.txt", Ftp(port, "RemoveFiles", "/in/*.txt"));
                     Assert.Equal("ERROR1: ProviderXmlFtp.ProcessRequest: Rename method not implemented", Ftp(port, "Rename", "/in/x"));
+                }
+                finally
+                {
+                    server.Kill();
+                }
+            }
+        }
+
+        [Fact]
+        public void FtpsChecksServerCertificateFingerprint()
+        {
+            string root = Helpers.NewTempDir();
+            string local = Helpers.NewTempDir();
+            File.WriteAllText(Path.Combine(local, "tls.txt"), "TLS");
+            File.WriteAllText(Path.Combine(local, "ftps.py"), FtpsServer);
+            Helpers.Run("openssl", "req -x509 -newkey rsa:2048 -nodes -days 1 -subj /CN=127.0.0.1 -keyout " + local + "/key.pem -out " + local + "/cert.pem");
+            string fingerprint = Helpers.Run("openssl", "x509 -noout -fingerprint -sha1 -in " + local + "/cert.pem").Split('=')[1].Trim();
+            int port;
+            using (System.Diagnostics.Process server = StartFtpServer(local + "/ftps.py {0} " + root + " " + local, out port))
+            {
+                try
+                {
+                    // a TLS fingerprint asks for FTP over TLS, and the certificate is checked against it
+                    Ftp(port, "PutFiles", "/", local + "/tls.txt", "<TlsFingerprint>" + fingerprint + "</TlsFingerprint>");
+                    Assert.Equal("TLS", File.ReadAllText(Path.Combine(root, "tls.txt")));
+                    Assert.StartsWith("ERROR1: ProviderXmlFtp.ProcessRequest:", Ftp(port, "FileExists", "/tls.txt", "",
+                        "<AcceptCertificate>Y</AcceptCertificate><TlsFingerprint>" + string.Join(":", Enumerable.Repeat("00", 20)) + "</TlsFingerprint>"));
                 }
                 finally
                 {

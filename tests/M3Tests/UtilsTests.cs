@@ -38,7 +38,7 @@ namespace M3Tests
         public void XmlEscapingRoundTrips()
         {
             Assert.Equal("&lt;a &amp; &quot;b&quot; &apos;c&apos;&gt;", Xml.XmlEncode("<a & \"b\" 'c'>"));
-            Assert.Equal("&lt;", Xml.XmlDecode(Xml.XmlEncode("&lt;")));
+            Assert.Equal("&lt; &quot; &apos;", Xml.XmlDecode(Xml.XmlEncode("&lt; &quot; &apos;")));
         }
 
         [Fact]

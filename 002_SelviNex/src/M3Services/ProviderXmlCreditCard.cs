@@ -36,7 +36,7 @@ namespace SelviNex.M3Services
                 if (ex is SoapException)
                 {
                     SoapException detail = (SoapException)ex;
-                    if (detail != null)
+                    if (detail.Detail != null)
                     {
                         result.Content = detail.Detail.InnerXml;
                     }

@@ -24,7 +24,7 @@ namespace SelviNex.M3Services
 
                 AppLog.WriteEntry(AppLog.EType.All, req.OutputPath, String.Format("ProviderXmlExcel.ProcessRequest: {0}", req.OutputPath));
 
-                Workbook Book = new Workbook();
+                using Workbook Book = new Workbook();
                 Worksheet Sheet = Book.Worksheets[0];
 
                 // read text lines of Input file
@@ -101,7 +101,7 @@ namespace SelviNex.M3Services
                     DevExpress.Spreadsheet.Formatting format = range.BeginUpdateFormatting();
 
                     // set numerical options
-                    string cs = colStyle[c].Substring(0, 1);
+                    string cs = colStyle[c].Length > 0 ? colStyle[c].Substring(0, 1) : "";
                     if (((cs == "L") || (cs == "R")) && (hasScale))
                     {
                         if (scale != 0)

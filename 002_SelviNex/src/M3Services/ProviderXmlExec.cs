@@ -113,6 +113,7 @@ namespace SelviNex.M3Services
                         String.Format("ProviderExec killing (pid={0}): {1}", _process.Id, _fileName), MethodBase.GetCurrentMethod().Name);
                     _process.Kill();
                 }
+                _process.Dispose();
             }
         }
 
@@ -128,7 +129,10 @@ namespace SelviNex.M3Services
                     if (!string.IsNullOrEmpty(outLine.Data))
                     {
                         AppLog.WriteEntry(AppLog.EType.All, String.Format("ProviderExec output (pid={0}): {1}", _process.Id, outLine.Data), MethodBase.GetCurrentMethod().Name);
-                        ResponseText += outLine.Data;
+                        lock (this)
+                        {
+                            ResponseText += outLine.Data;
+                        }
                     }
                 }
                 catch (Exception ex)

@@ -75,8 +75,8 @@ namespace SelviNex.M3Services
 
                 if (req.AcceptCertificate == "Y")
                 {
-                    sessionOptions.GiveUpSecurityAndAcceptAnySshHostKey = true;
-                    sessionOptions.GiveUpSecurityAndAcceptAnyTlsHostCertificate = true;
+                    sessionOptions.GiveUpSecurityAndAcceptAnySshHostKey = string.IsNullOrWhiteSpace(req.SshFingerprint);
+                    sessionOptions.GiveUpSecurityAndAcceptAnyTlsHostCertificate = string.IsNullOrWhiteSpace(req.TlsFingerprint);
                 }
 
                 // https://winscp.net/eng/docs/fingerprint
@@ -90,7 +90,7 @@ namespace SelviNex.M3Services
                 if (!string.IsNullOrWhiteSpace(req.TlsFingerprint))
                 {
                     sessionOptions.TlsHostCertificateFingerprint = Decode(req.TlsFingerprint);
-                    sessionOptions.FtpSecure = WinSCP.FtpSecure.None;
+                    sessionOptions.FtpSecure = WinSCP.FtpSecure.Explicit;
                 }
 
                 using (WinSCP.Session session = new WinSCP.Session())
