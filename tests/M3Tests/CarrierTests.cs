@@ -45,6 +45,7 @@ namespace M3Tests
             var match = Assert.Single(response.Matches);
             Assert.Equal("12 MAIN ST", match.AddressMatched.AddressLines.Single());
             Assert.Equal("ATLANTA", match.AddressMatched.City);
+            Assert.Equal("US", match.AddressMatched.CountryCode);
             Assert.Equal("RESIDENTIAL", match.ResidentialStatus);
             Assert.Equal("NORMALIZED", match.Changes.Single());
         }

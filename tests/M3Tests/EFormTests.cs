@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -26,26 +25,34 @@ namespace M3Tests
             return new M3EFormService().ProcessRequest(request);
         }
 
-        static string Tool(string tool, string args)
-        {
-            var psi = new ProcessStartInfo(tool, args) { UseShellExecute = false, RedirectStandardOutput = true };
-            using (var p = System.Diagnostics.Process.Start(psi))
-            {
-                string output = p.StandardOutput.ReadToEnd();
-                p.WaitForExit();
-                return output;
-            }
-        }
+        static string Text(string pdf, int page, string options = "-layout") { return Helpers.Run("pdftotext", string.Format("{2} -f {0} -l {0} \"{1}\" -", page, pdf, options)); }
 
-        static string Text(string pdf, int page, string options = "-layout") { return Tool("pdftotext", string.Format("{2} -f {0} -l {0} \"{1}\" -", page, pdf, options)); }
+        /// <summary>The top of a word on a page, in points, from pdftotext -bbox.</summary>
+        static double WordTop(string pdf, int page, string word)
+        {
+            string box = Helpers.Run("pdftotext", string.Format("-bbox -f {0} -l {0} \"{1}\" -", page, pdf)).Split('\n').Single(l => l.EndsWith(">" + word + "</word>"));
+            return double.Parse(System.Text.RegularExpressions.Regex.Match(box, "yMin=\"([0-9.]+)\"").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
+        }
 
         static int Pages(string pdf) { return PdfSharp.Pdf.IO.PdfReader.Open(pdf, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import).PageCount; }
 
         /// <summary>Pages that hold an image, from pdfimages -list.</summary>
         static int[] ImagePages(string pdf)
         {
-            return Tool("pdfimages", "-list \"" + pdf + "\"").Split('\n').Skip(2).Where(l => l.Trim() != "")
+            return Helpers.Run("pdfimages", "-list \"" + pdf + "\"").Split('\n').Skip(2).Where(l => l.Trim() != "")
                 .Select(l => int.Parse(l.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)[0])).Distinct().ToArray();
+        }
+
+        /// <summary>The response's base64 gzipped Document, written out as a PDF file.</summary>
+        string Decoded(M3EFormResponse response)
+        {
+            string path = PathOf("decoded" + Guid.NewGuid().ToString("N") + ".pdf");
+            using (var gzip = new GZipStream(new MemoryStream(Convert.FromBase64String(response.Document)), CompressionMode.Decompress))
+            using (var file = File.Create(path))
+            {
+                gzip.CopyTo(file);
+            }
+            return path;
         }
 
         M3EFormRequest Create(string text, string pathOut)
@@ -143,13 +150,7 @@ namespace M3Tests
         {
             M3EFormRequest request = Create("ENCODED TEXT", "");
             request.EncodeDoc = "Y";
-            M3EFormResponse response = Process(request);
-            using (var gzip = new GZipStream(new MemoryStream(Convert.FromBase64String(response.Document)), CompressionMode.Decompress))
-            using (var file = File.Create(PathOf("decoded.pdf")))
-            {
-                gzip.CopyTo(file);
-            }
-            Assert.Contains("ENCODED TEXT", Text(PathOf("decoded.pdf"), 1));
+            Assert.Contains("ENCODED TEXT", Text(Decoded(Process(request)), 1));
         }
 
         [Fact]
@@ -160,7 +161,12 @@ namespace M3Tests
             Assert.Equal(3, Pages(pdf));
             Assert.Matches(@"LEFT {20,}RIGHT", Text(pdf, 1, "-fixed 7.2"));
             Assert.Contains("PAGE2", Text(pdf, 2));
-            Assert.Contains("792 x 612", Tool("pdfinfo", "-f 3 -l 3 \"" + pdf + "\""));
+            Assert.Contains("792 x 612", Helpers.Run("pdfinfo", "-f 3 -l 3 \"" + pdf + "\""));
+
+            // line breaks after a form feed move down the new page; portrait after landscape turns the size back
+            pdf = CreatePdf("f.pdf", "TOP\f\r\n\r\nLOW" + ESC + "&l1OWIDE" + ESC + "&l0OTALL");
+            Assert.Equal(24, WordTop(pdf, 2, "LOW") - WordTop(pdf, 1, "TOP"), 1);
+            Assert.Contains("612 x 792", Helpers.Run("pdfinfo", "-f 4 -l 4 \"" + pdf + "\""));
         }
 
         [Fact]
@@ -196,6 +202,12 @@ namespace M3Tests
             Assert.Equal("", Process(request).StatusDesc);
             Assert.Equal(new[] { 1, 2 }, ImagePages(PathOf("combined.pdf")));
             Assert.Contains("INVOICE BODY", Text(PathOf("combined.pdf"), 1));
+
+            // with no PathOut the returned document holds the last of the AppendPaths too
+            request = Create("INVOICE BODY", "");
+            request.PathIn1 = PathOf("form.pdf");
+            request.AppendPaths = CreatePdf("terms.pdf", "TERMS");
+            Assert.Contains("TERMS", Text(Decoded(Process(request)), 2));
         }
 
         [Fact]

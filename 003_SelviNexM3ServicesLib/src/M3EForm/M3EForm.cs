@@ -89,6 +89,7 @@ namespace SelviNex.M3ServicesLib.M3EForm
 
             try
             {
+                m3Request.EncodeDoc = m3Request.EncodeDoc.ToUpper();
                 string tempPath2 = m3Request.TempPath + "A";
                 string tempPath3 = m3Request.TempPath + "X";
                 StreamReader stream;
@@ -343,7 +344,7 @@ namespace SelviNex.M3ServicesLib.M3EForm
                     }
                     else
                     {
-                        pdfDoc.AppendPdf(tempPath, addPath[i], PathOut, PrinterName, (short)PrinterCopies);
+                        pdfDoc.AppendPdf(tempPath, addPath[i], PathOut == "" ? tempPath : PathOut, PrinterName, (short)PrinterCopies);
                     }
                 }
             }

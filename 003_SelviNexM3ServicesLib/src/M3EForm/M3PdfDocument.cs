@@ -69,6 +69,7 @@ namespace SelviNex.M3ServicesLib.M3EForm
         private int _lineHeight;
         private int _linesPerInch;
         private bool _pendingFormFeed;
+        private int _pendingLineFeeds;
 
         // Graphics use these to fill in areas outlined by pens.
         private SolidBrush _stringBrush;
@@ -154,8 +155,9 @@ namespace SelviNex.M3ServicesLib.M3EForm
         private System.Drawing.Image LoadImageWithoutLock(string filePath)
         {
             using (var bmpTemp = new FileStream(filePath, FileMode.Open, FileAccess.Read))
+            using (var image = System.Drawing.Image.FromStream(bmpTemp))
             {
-                return System.Drawing.Image.FromStream(bmpTemp);
+                return new Bitmap(image);
             }
         }
         /// <summary>
@@ -189,7 +191,8 @@ namespace SelviNex.M3ServicesLib.M3EForm
                 var ratio = ratioW < ratioH ? ratioW : ratioH;
                 width = Convert.ToInt32(bm.Width * ratio);
                 height = Convert.ToInt32(bm.Height * ratio);
-                bm = new Bitmap(bm, width, height);
+                using (System.Drawing.Image original = bm)
+                    bm = new Bitmap(original, width, height);
             }
 
             PointF position = new PointF(left, top);
@@ -245,6 +248,8 @@ namespace SelviNex.M3ServicesLib.M3EForm
                 }
 
             }
+
+            graphics.Dispose();
 
             if (!string.IsNullOrEmpty(outputPath))
                 _pdfDocument.SaveDocument(outputPath, true);
@@ -503,6 +508,9 @@ namespace SelviNex.M3ServicesLib.M3EForm
             if (!string.IsNullOrEmpty(printerName))
                 Print(printerName, printerCopies);
 
+            _pdfDocument.CloseDocument();
+            _pdfDocument = null;
+
             return true;
         }
 
@@ -582,7 +590,7 @@ namespace SelviNex.M3ServicesLib.M3EForm
             _pdfSuccess = DoCreatePdf();
 
             if (!string.IsNullOrEmpty(printerName))
-                _pdfSuccess = Print(printerName, printerCopies);
+                _pdfSuccess &= Print(printerName, printerCopies);
 
             _pdfDocument.CloseDocument();
             _pdfDocument = null;
@@ -617,17 +625,20 @@ namespace SelviNex.M3ServicesLib.M3EForm
         }
 
         /// <summary>
-        /// Renders the finished page and starts fresh graphics with the cursor back at the margins.
-        /// Callers run this before drawing or moving so that output after a form feed lands on the
-        /// new page.
+        /// Renders the finished page and starts fresh graphics with the cursor back at the margins,
+        /// lowered by the line feeds that followed the form feed. Callers run this before drawing or
+        /// moving so that output after a form feed lands on the new page.
         /// </summary>
         private void DoFormFeedIfPending()
         {
             if (_pendingFormFeed)
             {
                 _pdfDocument.RenderNewPage(_pageSize, _pdfPageGraphics, PPI_DESIGNED_X, PPI_DESIGNED_Y);
+                _pdfPageGraphics.Dispose();
                 _pageHasOutput = false;
                 CreatePageGraphics();
+                _penPoint.Y += _pendingLineFeeds * _lineHeight;
+                _pendingLineFeeds = 0;
                 _pendingFormFeed = false;
                 DoDebugOutput("DoFormFeedIfPending: rendered page, and created new page graphics");
             }
@@ -635,6 +646,12 @@ namespace SelviNex.M3ServicesLib.M3EForm
 
         private void DoLineFeed()
         {
+            if (_pendingFormFeed)
+            {
+                // Line feeds after a form feed move the new page's cursor, once that page starts.
+                _pendingLineFeeds++;
+                return;
+            }
             _penPoint.X = _pageMarginLeft;
             _penPoint.Y += _lineHeight;
             _pageHasOutput = true;
@@ -794,6 +811,9 @@ namespace SelviNex.M3ServicesLib.M3EForm
                                         switch (escValueNumeric)
                                         {
                                             case 0:
+                                                // Back to portrait turns a rotated size back.
+                                                if (_pageSize.Width > _pageSize.Height)
+                                                    _pageSize = _pageSize == PdfPaperSize.LetterRotated ? PdfPaperSize.Letter : PdfPaperSize.Legal;
                                                 _pageOrientation = escValueNumeric;
                                                 break;
                                             case 1:
@@ -832,7 +852,7 @@ namespace SelviNex.M3ServicesLib.M3EForm
                                     // A value of 1 means no name bytes followed; that restores the
                                     // default family. Any other name switches to the default GDI
                                     // charset, while the default family keeps the OEM charset.
-                                    _fontFamilyName = escValueNumeric == 1 ? _fontFamilyNameDefault : fontName.ToString();
+                                    _fontFamilyName = escValueNumeric == 0 ? _fontFamilyNameDefault : fontName.ToString();
                                     _fontGdiCharSet = _fontFamilyName == _fontFamilyNameDefault ? _fontGdiCharSetDefault : CHARSET_DEFAULT;
                                     SetFont();
                                     commandDesc = "Assign font family / character set";
@@ -1337,6 +1357,7 @@ namespace SelviNex.M3ServicesLib.M3EForm
             if (_pageHasOutput)
                 _pdfDocument.RenderNewPage(_pageSize, _pdfPageGraphics, PPI_DESIGNED_X, PPI_DESIGNED_Y);
 
+            _pdfPageGraphics.Dispose();
             _pdfPageGraphics = null;
 
             return _pdfSuccess;
@@ -1575,6 +1596,7 @@ namespace SelviNex.M3ServicesLib.M3EForm
                         // drawing, so the chosen size matches what DrawText and SetFont will later
                         // measure.
                         testSpaceWidth = (int)(_pdfPageGraphics.MeasureString(" ", testFont, _stringFormat, PPI_DESIGNED_X, PPI_DESIGNED_Y)).Width;
+                        testFont.Dispose();
 
                         iter++;
 

@@ -201,12 +201,11 @@ namespace SelviNex.M3ServicesLib.M3FedEx
             fedExReq.Options.StreetAccuracy = ConvertAVAccuracy(m3Req.Accuracy);
             FedExAddressValidation.Address addr = new FedExAddressValidation.Address();
             Address m3Addr = m3Req.AddressToCheck;
-            // CountryCode is not copied into the address to validate, unlike ConvertAddress for
-            // rating.
             addr.StreetLines = m3Addr.AddressLines.ToArray();
             addr.City = m3Addr.City;
             addr.StateOrProvinceCode = m3Addr.StateProvinceCode;
             addr.PostalCode = m3Addr.PostalCode;
+            addr.CountryCode = m3Addr.CountryCode;
             FedExAddressValidation.AddressToValidate addrToValidate = new FedExAddressValidation.AddressToValidate();
             addrToValidate.AddressId = "1";
             addrToValidate.CompanyName = m3Req.AddressToCheck.CompanyName;
@@ -488,9 +487,7 @@ namespace SelviNex.M3ServicesLib.M3FedEx
                 // Sequence numbers are 1-based and follow input order: the third package gets "3".
                 rPli.SequenceNumber = (fedExPackages.Count + 1).ToString();
                 FedExRateService.Weight weight = new FedExRateService.Weight();
-                // decimal.Parse uses the current culture, so "1,5" and "1.5" are read differently
-                // depending on the machine's settings.
-                weight.Value = decimal.Parse(p.Weight);
+                weight.Value = decimal.Parse(p.Weight, System.Globalization.CultureInfo.InvariantCulture);
                 weight.Units = ConvertWeightUom(p.WeightUomCode);
                 rPli.Weight = weight;
                 // Dimensions are sent if any of the four fields is non-empty, and a blank unit
@@ -508,7 +505,7 @@ namespace SelviNex.M3ServicesLib.M3FedEx
                 {
                     // Declared values are summed across packages; for example 100 and 50.25 give
                     // an insured total of 150.25.
-                    totalDeclaredValue += decimal.Parse(p.DeclaredValue);
+                    totalDeclaredValue += decimal.Parse(p.DeclaredValue, System.Globalization.CultureInfo.InvariantCulture);
                 }
                 fedExPackages.Add(rPli);
             }
