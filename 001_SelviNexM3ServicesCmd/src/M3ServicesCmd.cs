@@ -201,9 +201,9 @@ namespace SelviNex.M3ServicesCmd
 		---------------------------------------------------------------------------**/
 		private void ExecuteService(TextWriter outputWriter)
         {
+            TcpClient client = new TcpClient();
             try
             {
-                TcpClient client = new TcpClient();
                 StreamReader reader = null;
                 IAsyncResult asyncResult = client.BeginConnect(_serverUri, _serverPort, null, null);
                 // Waiting on the handle bounds only the connect; sending and reading have no
@@ -260,6 +260,7 @@ namespace SelviNex.M3ServicesCmd
                 // Errors are recorded instead of thrown so that Execute can write them to the
                 // output.
                 _errorText = string.Format("ServicesClientTcp.ExecuteService: {0}", ex.Message);
+                client.Close();
             }
         }
 
@@ -341,7 +342,7 @@ namespace SelviNex.M3ServicesCmd
                 // Each option and its value add to methodParamCnt, so positional slots count only
                 // non-option arguments. For "-T 10 host in" the name "host" is at index 2 and maps
                 // to slot 0.
-                if (arg.Substring(0, 1) != "-")
+                if (!arg.StartsWith("-", StringComparison.Ordinal))
                 {
                     switch (parmIndex - methodParamCnt)
                     {
