@@ -20,8 +20,6 @@ namespace WinSCP
 
     public enum FtpSecure { None, Implicit, Explicit }
 
-    public enum TransferMode { Binary, Ascii, Automatic }
-
     public class SessionOptions
     {
         public Protocol Protocol { get; set; }
@@ -40,7 +38,6 @@ namespace WinSCP
 
     public class TransferOptions
     {
-        public TransferMode TransferMode { get; set; }
     }
 
     /// <summary>The outcome of an operation: the failures met on its way.</summary>

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Xml.XPath;
-using SelviNex.M3Services;
 
 namespace SelviNex.M3Services
 {

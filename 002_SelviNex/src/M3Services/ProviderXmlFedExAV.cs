@@ -44,10 +44,10 @@ namespace SelviNex.M3Services
                 result.Message = String.Format("ProviderXmlFedExAV.ProcessRequest: {0}", ex.Message);
                 if (ex is SoapException)
                 {
-                    SoapException detail = (SoapException)ex;
-                    if (detail.Detail != null)
+                    SoapException soapException = (SoapException)ex;
+                    if (soapException.Detail != null)
                     {
-                        result.Content = detail.Detail.InnerXml;
+                        result.Content = soapException.Detail.InnerXml;
                     }
                 }
             }

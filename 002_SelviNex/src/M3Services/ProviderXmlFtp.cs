@@ -147,9 +147,6 @@ namespace SelviNex.M3Services
 
                         case M3FtpMethod.GetFiles:
                             {
-                                WinSCP.TransferOptions transferOptions = new WinSCP.TransferOptions();
-                                transferOptions.TransferMode = WinSCP.TransferMode.Binary;
-
                                 string[] rpths = req.RemotePath.Split(fileSep);
                                 for (int rp = 0; rp < rpths.Length; rp++)
                                 {
@@ -169,9 +166,6 @@ namespace SelviNex.M3Services
 
                         case M3FtpMethod.PutFiles:
                             {
-                                WinSCP.TransferOptions transferOptions = new WinSCP.TransferOptions();
-                                transferOptions.TransferMode = WinSCP.TransferMode.Binary;
-
                                 string[] lpths = req.LocalPath.Split(fileSep);
                                 for (int lp = 0; lp < lpths.Length; lp++)
                                 {

@@ -153,7 +153,7 @@ namespace SelviNex.M3Services
                                     step = $"response {ResponseText.Length}";
                                     CharWriter.Write(ResponseText);
                                     result = true;
-                                    AppLog.WriteEntry(AppLog.EType.All, string.Format("ServiceRequestTcp: OK"), "Execute");
+                                    AppLog.WriteEntry(AppLog.EType.All, "ServiceRequestTcp: OK", "Execute");
                                 }
                                 else
                                 {
