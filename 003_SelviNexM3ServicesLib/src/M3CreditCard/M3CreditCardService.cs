@@ -6,10 +6,7 @@ namespace SelviNex.M3ServicesLib.M3CreditCard
 
         public M3CreditCardResponse DoTransaction(M3CreditCardRequest m3Req)
         {
-            string gw = m3Req.GatewayProvider;
-
-            GatewayAgg ga = new GatewayAgg();
-            return ga.DoTransaction(m3Req);
+            return new GatewayAgg().DoTransaction(m3Req);
         }
 
         #endregion

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Text;
 using System.IO.Compression;
-using nsoftware.InPay;
 
 namespace SelviNex.M3ServicesLib.M3EForm
 {
@@ -90,14 +89,14 @@ namespace SelviNex.M3ServicesLib.M3EForm
             try
             {
                 m3Request.EncodeDoc = m3Request.EncodeDoc.ToUpper();
-                string tempPath2 = m3Request.TempPath + "A";
-                string tempPath3 = m3Request.TempPath + "X";
+                string tempInputPath = m3Request.TempPath + "A";
+                string tempImagePath = m3Request.TempPath + "X";
                 StreamReader stream;
 
                 if (m3Request.InputData != "")
                 {
-                    File.WriteAllBytes(tempPath2, Convert.FromBase64String(m3Request.InputData));
-                    stream = new StreamReader(tempPath2, Encoding.UTF8);
+                    File.WriteAllBytes(tempInputPath, Convert.FromBase64String(m3Request.InputData));
+                    stream = new StreamReader(tempInputPath, Encoding.UTF8);
                 }
                 else
                 {
@@ -169,9 +168,9 @@ namespace SelviNex.M3ServicesLib.M3EForm
                         m3Request.TempPath += ".pdf";
                         if (m3Request.EncodedImage != "")
                         {
-                            if (File.Exists(tempPath3)) { File.Delete(tempPath3); }
-                            File.WriteAllBytes(tempPath3, UnGzip(Convert.FromBase64String(m3Request.EncodedImage)));
-                            m3Request.ImagePath = tempPath3;
+                            if (File.Exists(tempImagePath)) { File.Delete(tempImagePath); }
+                            File.WriteAllBytes(tempImagePath, UnGzip(Convert.FromBase64String(m3Request.EncodedImage)));
+                            m3Request.ImagePath = tempImagePath;
                         }
                         if (m3Request.ImagePath != "" && m3Request.AppendPaths == "" && m3Request.EncodeDoc != "Y")
                         {
@@ -235,7 +234,7 @@ namespace SelviNex.M3ServicesLib.M3EForm
                         }
                         else
                         {
-                            PDFCommonFunctions(m3Request.AppendPaths, pdfDoc, m3Request.TempPath, m3Request.EncodeDoc, tempPath3);
+                            PDFCommonFunctions(m3Request.AppendPaths, pdfDoc, m3Request.TempPath, m3Request.EncodeDoc, tempImagePath);
                         }
                     }
                 }
@@ -256,9 +255,9 @@ namespace SelviNex.M3ServicesLib.M3EForm
                     pdfDoc.CombinePdf(m3Request.PathIn1, m3Request.TempPath, m3Request.PathIn2, m3Request.TempPath, null, 0);
                     if (m3Request.EncodedImage != "")
                     {
-                        if (File.Exists(tempPath3)) { File.Delete(tempPath3); }
-                        File.WriteAllBytes(tempPath3, UnGzip(Convert.FromBase64String(m3Request.EncodedImage)));
-                        m3Request.ImagePath = tempPath3;
+                        if (File.Exists(tempImagePath)) { File.Delete(tempImagePath); }
+                        File.WriteAllBytes(tempImagePath, UnGzip(Convert.FromBase64String(m3Request.EncodedImage)));
+                        m3Request.ImagePath = tempImagePath;
                     }
                     if (m3Request.ImagePath != "" && m3Request.AppendPaths == "" && m3Request.EncodeDoc != "Y")
                     {
@@ -269,11 +268,11 @@ namespace SelviNex.M3ServicesLib.M3EForm
                         pdfDoc.AddImagePdf(m3Request.TempPath, m3Request.ImagePath, m3Request.TempPath, null, 0, m3Request.ImageDpi, m3Request.ImageHeight, m3Request.ImageWidth, m3Request.ImageTop, m3Request.ImageLeft, m3Request.ImagePages);
                     }
 
-                    PDFCommonFunctions(m3Request.AppendPaths, pdfDoc, m3Request.TempPath, m3Request.EncodeDoc, tempPath3);
+                    PDFCommonFunctions(m3Request.AppendPaths, pdfDoc, m3Request.TempPath, m3Request.EncodeDoc, tempImagePath);
                 }
 
                 if (File.Exists(m3Request.TempPath)) { File.Delete(m3Request.TempPath); }
-                if (File.Exists(tempPath2)) { File.Delete(tempPath2); }
+                if (File.Exists(tempInputPath)) { File.Delete(tempInputPath); }
                 if (m3Request.DeletePassedImagePathBool && File.Exists(m3Request.ImagePath)) { File.Delete(m3Request.ImagePath); }
             }
             catch (Exception ex)
@@ -330,7 +329,7 @@ namespace SelviNex.M3ServicesLib.M3EForm
         }
 
         // This is the common but separated pieces of Multi()
-        private void PDFCommonFunctions(string appendPaths, M3PdfDocument pdfDoc, string tempPath, string encodeDoc, string tempPath2)
+        private void PDFCommonFunctions(string appendPaths, M3PdfDocument pdfDoc, string tempPath, string encodeDoc, string tempImagePath)
         {
             // grab paths to append to end of this document (optional)
             if (appendPaths != "")
@@ -363,7 +362,7 @@ namespace SelviNex.M3ServicesLib.M3EForm
             }
 
             // Ensure files do not exist when done....
-            if (File.Exists(tempPath2)) { File.Delete(tempPath2); }
+            if (File.Exists(tempImagePath)) { File.Delete(tempImagePath); }
         }
 
         public M3EFormResizeOption ResizeOption

@@ -233,17 +233,17 @@ namespace SelviNex.M3ServicesLib.M3EForm
             {
                 // A page list is 1-based comma-separated numbers, e.g. "1,3". A non-number makes
                 // int.Parse throw, and an out-of-range number faults the index.
-                int[] intarray = Array.ConvertAll(pages.Split(new char[] { ',' }), int.Parse);
+                int[] pageNumbers = Array.ConvertAll(pages.Split(new char[] { ',' }), int.Parse);
 
-                for (int i = 0; i < intarray.Length; i++)
+                for (int i = 0; i < pageNumbers.Length; i++)
                 {
                     if (dpi > 0)
                     {
-                        graphics.AddToPageForeground(pl[intarray[i] - 1], dpi, dpi);
+                        graphics.AddToPageForeground(pl[pageNumbers[i] - 1], dpi, dpi);
                     }
                     else
                     {
-                        graphics.AddToPageForeground(pl[intarray[i] - 1]);
+                        graphics.AddToPageForeground(pl[pageNumbers[i] - 1]);
                     }
                 }
 
@@ -310,7 +310,7 @@ namespace SelviNex.M3ServicesLib.M3EForm
             pdfDocument1.LoadDocument(Pdf1Path, true);
             // Page 1 of the first PDF is rendered as a bitmap up to 5000 pixels on its largest
             // side, then stretched over each target page's crop box as background.
-            using (Bitmap bitmapInmage = pdfDocument1.CreateBitmap(1, 5000))
+            using (Bitmap bitmapImage = pdfDocument1.CreateBitmap(1, 5000))
             {
                 pdfDocument1.CloseDocument();
 
@@ -326,13 +326,13 @@ namespace SelviNex.M3ServicesLib.M3EForm
                         double width = box.Width;
                         double height = box.Height;
 
-                        graphics.DrawImage(bitmapInmage, new RectangleF(0, 0, (float)width, (float)height));
+                        graphics.DrawImage(bitmapImage, new RectangleF(0, 0, (float)width, (float)height));
                         // At 72 DPI one graphics unit equals one PDF point, so the crop-box sizes
                         // used in the rectangle map directly onto the page.
                         graphics.AddToPageBackground(page, 72, 72);
                     }
                 }
-                bitmapInmage.Dispose();
+                bitmapImage.Dispose();
 
             }
 
@@ -365,7 +365,7 @@ namespace SelviNex.M3ServicesLib.M3EForm
 
             PdfDocumentProcessor pdfDocument1 = new PdfDocumentProcessor();
             pdfDocument1.LoadDocument(Pdf1Path, true);
-            using (Bitmap bitmapInmage = pdfDocument1.CreateBitmap(1, 5000))
+            using (Bitmap bitmapImage = pdfDocument1.CreateBitmap(1, 5000))
             {
                 pdfDocument1.CloseDocument();
 
@@ -387,21 +387,21 @@ namespace SelviNex.M3ServicesLib.M3EForm
                         double width = box.Width;
                         double height = box.Height;
 
-                        graphics.DrawImage(bitmapInmage, new RectangleF(0, 0, (float)width, (float)height));
+                        graphics.DrawImage(bitmapImage, new RectangleF(0, 0, (float)width, (float)height));
                         graphics.AddToPageBackground(page, 72, 72);
                     }
                 }
-                bitmapInmage.Dispose();
+                bitmapImage.Dispose();
 
                 if (Pdf3Path != "" && _pdfDocument.Document.Pages.Count > 1)
                 {
 
-                    PdfDocumentProcessor pdfDocument1b = new PdfDocumentProcessor();
-                    pdfDocument1b.LoadDocument(Pdf3Path, true);
+                    PdfDocumentProcessor pdfDocument3 = new PdfDocumentProcessor();
+                    pdfDocument3.LoadDocument(Pdf3Path, true);
 
-                    using (Bitmap bitmapInmage1b = pdfDocument1b.CreateBitmap(1, 5000))
+                    using (Bitmap bitmapImage3 = pdfDocument3.CreateBitmap(1, 5000))
                     {
-                        pdfDocument1b.CloseDocument();
+                        pdfDocument3.CloseDocument();
                         for (int i = 1; i < _pdfDocument.Document.Pages.Count; i++)
                         {
                             using (PdfGraphics graphics = _pdfDocument.CreateGraphics())
@@ -411,11 +411,11 @@ namespace SelviNex.M3ServicesLib.M3EForm
                                 double width = box.Width;
                                 double height = box.Height;
 
-                                graphics.DrawImage(bitmapInmage1b, new RectangleF(0, 0, (float)width, (float)height));
+                                graphics.DrawImage(bitmapImage3, new RectangleF(0, 0, (float)width, (float)height));
                                 graphics.AddToPageBackground(page, 72, 72);
                             }
                         }
-                        bitmapInmage1b.Dispose();
+                        bitmapImage3.Dispose();
                     }
                 }
 
@@ -580,22 +580,22 @@ namespace SelviNex.M3ServicesLib.M3EForm
         public Boolean CreatePdf(StringReader inputStringReader, string outputPath, string printerName, short printerCopies, string paperSize = "Letter")
         {
             SetPageSize(paperSize);
-            bool _pdfSuccess = false;
+            bool pdfSuccess = false;
             _inputStringReader = inputStringReader;
             if (string.IsNullOrEmpty(outputPath))
                 CreateDocument();
             else
                 CreateDocument(outputPath);
 
-            _pdfSuccess = DoCreatePdf();
+            pdfSuccess = DoCreatePdf();
 
             if (!string.IsNullOrEmpty(printerName))
-                _pdfSuccess &= Print(printerName, printerCopies);
+                pdfSuccess &= Print(printerName, printerCopies);
 
             _pdfDocument.CloseDocument();
             _pdfDocument = null;
 
-            return _pdfSuccess;
+            return pdfSuccess;
         }
         public Boolean CreatePdf(StringReader inputStringReader, string paperSize = "Letter")
         {
@@ -610,11 +610,11 @@ namespace SelviNex.M3ServicesLib.M3EForm
             CreatePageGraphics();
             SetFont();
 
-            bool _pdfSuccess = ParseInput();
+            bool pdfSuccess = ParseInput();
 
             _pdfPageGraphics = null;
 
-            return _pdfSuccess;
+            return pdfSuccess;
         }
 
         private void DoDebugOutput(string text)
@@ -1280,7 +1280,7 @@ namespace SelviNex.M3ServicesLib.M3EForm
         /// </summary>
         private Boolean ParseInput()
         {
-            bool _pdfSuccess = true;
+            bool pdfSuccess = true;
 
             // outputTextBuff stores simple text to output at the next character that requires line/vector drawing
             StringBuilder outputTextBuff = new StringBuilder();
@@ -1301,7 +1301,7 @@ namespace SelviNex.M3ServicesLib.M3EForm
                         DoTextOutput(outputTextBuff);
                         // Only the last escape result is returned. An earlier failure is
                         // overwritten by a later successful sequence.
-                        _pdfSuccess = ParsePcl();
+                        pdfSuccess = ParsePcl();
                         break;
                     case ASCII_FF:
                         DoTextOutput(outputTextBuff);
@@ -1360,7 +1360,7 @@ namespace SelviNex.M3ServicesLib.M3EForm
             _pdfPageGraphics.Dispose();
             _pdfPageGraphics = null;
 
-            return _pdfSuccess;
+            return pdfSuccess;
         }
 
         /// <summary>

@@ -107,14 +107,14 @@ namespace SelviNex.M3ServicesLib.M3UPS
                 // counts as non-empty here, because it is not equal to "".
                 if (pkg.DimensionUomCode != "" || pkg.Height != "" || pkg.Length != "" || pkg.Width != "")
                 {
-                    SelviNex.M3ServicesLib.UpsOnlineTools.DimensionsType pkgHeight = new DimensionsType();
-                    SelviNex.M3ServicesLib.UpsOnlineTools.CodeDescriptionType unitOfMeasureH = new SelviNex.M3ServicesLib.UpsOnlineTools.CodeDescriptionType();
-                    unitOfMeasureH.Code = pkg.DimensionUomCode;
-                    pkgHeight.UnitOfMeasurement = unitOfMeasureH;
-                    pkgHeight.Height = pkg.Height;
-                    pkgHeight.Length = pkg.Length;
-                    pkgHeight.Width = pkg.Width;
-                    packageType.Dimensions = pkgHeight;
+                    SelviNex.M3ServicesLib.UpsOnlineTools.DimensionsType pkgDimensions = new DimensionsType();
+                    SelviNex.M3ServicesLib.UpsOnlineTools.CodeDescriptionType dimensionUnitOfMeasurement = new SelviNex.M3ServicesLib.UpsOnlineTools.CodeDescriptionType();
+                    dimensionUnitOfMeasurement.Code = pkg.DimensionUomCode;
+                    pkgDimensions.UnitOfMeasurement = dimensionUnitOfMeasurement;
+                    pkgDimensions.Height = pkg.Height;
+                    pkgDimensions.Length = pkg.Length;
+                    pkgDimensions.Width = pkg.Width;
+                    packageType.Dimensions = pkgDimensions;
                 }
                 // Declared value is sent only when given, and the currency is always USD no matter
                 // what the addresses' countries are.
