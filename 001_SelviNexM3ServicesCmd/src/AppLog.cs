@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Net.Mime;
 
 
 namespace SelviNex.M3ServicesCmd

@@ -1,7 +1,6 @@
 using System;
 using System.Net.Sockets;
 using System.IO;
-using SelviNex.M3ServicesCmd;
 
 
 namespace SelviNex.M3ServicesCmd
@@ -31,13 +30,13 @@ namespace SelviNex.M3ServicesCmd
 		/// <summary>	Initializes a new instance of the <see cref="ServicesClient"/> class. </summary>
 		/// <param name="newServerName">  	Name of the server. </param>
 		/// <param name="newInputName">   	Name of the input. </param>
-		/// <param name="newOututName">   	Name of the output. </param>
+		/// <param name="newOutputName">   	Name of the output. </param>
 		---------------------------------------------------------------------------**/
-		public ServicesClient(string newServerName, string newInputName, string newOututName)
+		public ServicesClient(string newServerName, string newInputName, string newOutputName)
         {
             _serverName = newServerName;
             _inputName = newInputName;
-            _outputName = newOututName;
+            _outputName = newOutputName;
         }
 
 		
